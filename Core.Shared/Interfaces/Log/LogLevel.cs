@@ -1,0 +1,11 @@
+namespace Core.Shared.Interfaces.Log
+{
+    public enum LogLevel
+    {
+        Begin,
+        End,
+        Info,
+        Warning,
+        Error
+    }
+}
