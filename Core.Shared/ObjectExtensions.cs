@@ -13,10 +13,12 @@ public static class ObjectExtensions
     }
 
     /// <summary>
-    /// Deep copy through JSON, so the copy shares no objects with the source.
+    /// Deep copy through JSON, so the copy shares no objects with the source. Replace keeps the
+    /// values a constructor puts in collections from being doubled.
     /// </summary>
     public static T CloneTo<T>(this object source)
     {
-        return JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(source));
+        return JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(source),
+            new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
     }
 }

@@ -1,0 +1,8 @@
+namespace Core.Shared.Interfaces.Interactors
+{
+    public enum KeyState
+    {
+        Down,
+        Up
+    }
+}

@@ -1,0 +1,10 @@
+namespace Core.Shared.Interfaces.Windows
+{
+    public enum WindowState
+    {
+        None,
+        Normal,
+        Minimized,
+        Maximized
+    }
+}
