@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace Core.Shared.Interfaces.Deployment
 {
@@ -29,12 +27,7 @@ namespace Core.Shared.Interfaces.Deployment
         /// <param name="stages">One or more stages that may run in parallel.</param>
         protected void AddStep(params DeploymentStage[] stages)
         {
-            if (stages == null || stages.Length == 0 || stages.Contains(null))
-            {
-                throw new ArgumentException("A step needs one or more stages, none of them null", nameof(stages));
-            }
-
-            AddedSteps.Add(Array.AsReadOnly(stages.ToArray()));
+            AddedSteps.Add(stages);
         }
 
         #endregion

@@ -68,15 +68,10 @@ namespace Core.Shared.Utilities.Deployment
         /// <param name="disposeStack">Parent stack that disposes the controller.</param>
         /// <param name="dispatcherForNotifications">Dispatcher the notifications are raised on.</param>
         /// <param name="deploymentModel">Given to every stage.</param>
-        /// <param name="numberOfDeploymentThreads">Most stages of one step that run at once; at least 1.</param>
+        /// <param name="numberOfDeploymentThreads">Most stages of one step that run at once.</param>
         public DeploymentController(IDisposeStack disposeStack, IDispatcher dispatcherForNotifications, DeploymentModel deploymentModel, ushort numberOfDeploymentThreads)
             : base(disposeStack)
         {
-            if (numberOfDeploymentThreads == 0)
-            {
-                throw new ArgumentOutOfRangeException(nameof(numberOfDeploymentThreads), "At least one deployment thread is needed");
-            }
-
             DispatcherForNotifications = dispatcherForNotifications;
             DeploymentModel = deploymentModel;
             NumberOfDeploymentThreads = numberOfDeploymentThreads;
@@ -228,18 +223,8 @@ namespace Core.Shared.Utilities.Deployment
 
         void IDeploymentController.Deploy(DeploymentRecipe deploymentRecipe)
         {
-            if (deploymentRecipe == null)
-            {
-                throw new ArgumentNullException(nameof(deploymentRecipe));
-            }
-
             lock (Synchronization)
             {
-                if (DeployTask != null || UndoTaken)
-                {
-                    throw new InvalidOperationException("Deploy is called once, before UndoDeploy");
-                }
-
                 DeployTask = StartOnOwnThread(() => Run(deploymentRecipe));
             }
         }
