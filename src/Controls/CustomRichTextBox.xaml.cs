@@ -228,7 +228,7 @@ namespace Core.Shared.Presentation.Controls
 
                 // A Hyperlink outside a navigation host does not navigate by itself, so the URI is
                 // opened through the shell here.
-                hyperlink.RequestNavigate += (s, args) => Process.Start(args.Uri.ToString());
+                hyperlink.RequestNavigate += (s, args) => System.Diagnostics.Process.Start(args.Uri.ToString());
 
                 para.Inlines.Add(hyperlink);
             }

@@ -15,7 +15,6 @@ using Core.Shared.Utilities.Configuration;
 using Core.Shared.Utilities.Deployment;
 using Core.Shared.Utilities.Dispatchers;
 using Core.Shared.Utilities.Dispose;
-using Core.Shared.Utilities.Events;
 using Core.Shared.Utilities.Global;
 using Core.Shared.Utilities.Log;
 using Core.Shared.Utilities.Process;
@@ -26,6 +25,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Threading;
+using DispatcherPriority = System.Windows.Threading.DispatcherPriority;
 
 namespace Core.Shared.Presentation.Deployment
 {

@@ -17,7 +17,7 @@ namespace Core.Shared.Presentation.Dialogs
   /// Maps dialog context types to window types and tracks open dialogs by context Id; all work on
   /// the registry and open set runs through the UI dispatcher.
   /// </summary>
-  public sealed class Dialogs : DisposableObjectBase, IDialogsNotifications
+  public sealed class Dialogs : DisposableObjectBase, IDialogs, IRegisterDialogs, IDialogsNotifications
   {
     private IDispatcher UIDispatcher { get; }
     private IDispatcher DispatcherForNotifications { get; }

@@ -5,6 +5,7 @@ using Core.Shared.Interfaces.Dialogs;
 using Core.Shared.Utilities.Extensions;
 using Core.Shared.Interfaces.Windows;
 using System.ComponentModel;
+using WindowState = System.Windows.WindowState;
 
 namespace Core.Shared.Presentation.Dialogs
 {

@@ -12,6 +12,7 @@ using Core.Shared.Utilities.Dispose;
 using Core.Shared.Utilities.Notifications;
 using Core.Shared.Utilities.Process;
 using DispatcherPriority = Core.Shared.Interfaces.Dispatchers.DispatcherPriority;
+using Dispatcher = System.Windows.Threading.Dispatcher;
 
 namespace Core.Shared.Presentation.Dispatchers
 {

@@ -17,6 +17,19 @@ using Core.Shared.Utilities.Tasks;
 
 namespace Core.Shared.Presentation.Tasks {
   public sealed partial class Wiggler : DisposableObjectBase {
+    #region Properties
+
+    private TimeSpan WiggleDelay { get; }
+
+    private IDispatcher Dispatcher { get; }
+
+    /// <summary>
+    /// A key-up or mouse move was seen since the last tick.
+    /// </summary>
+    private bool Activity { get; set; }
+
+    #endregion
+
     #region Constructors
 
     private static string Id => nameof(Wiggler);

@@ -23,7 +23,7 @@ namespace Core.Shared.Presentation.VisualStudio
                     _isInDesignMode = (bool)DependencyPropertyDescriptor.FromProperty(prop, typeof(FrameworkElement)).Metadata.DefaultValue;
 
                     // A process whose name starts with devenv also counts as design mode.
-                    if (!_isInDesignMode.Value && Process.GetCurrentProcess().ProcessName.StartsWith("devenv", StringComparison.Ordinal))
+                    if (!_isInDesignMode.Value && System.Diagnostics.Process.GetCurrentProcess().ProcessName.StartsWith("devenv", StringComparison.Ordinal))
                     {
                         _isInDesignMode = true;
                     }

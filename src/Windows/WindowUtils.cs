@@ -13,17 +13,17 @@ namespace Core.Shared.Presentation.Windows
         /// WPF reports Alt combinations in SystemKey, with Key set to System. Modifiers must be
         /// exactly Alt, so Ctrl+Alt+Space does not match.
         /// </summary>
-        public static bool IsAltSpacePressed(KeyEventArgs e)
+        public static bool IsAltSpacePressed(this KeyEventArgs e)
         {
             return e.SystemKey == Key.Space && Keyboard.Modifiers == ModifierKeys.Alt;
         }
 
-        public static bool IsAltF4Pressed(KeyEventArgs e)
+        public static bool IsAltF4Pressed(this KeyEventArgs e)
         {
             return e.SystemKey == Key.F4 && Keyboard.Modifiers == ModifierKeys.Alt;
         }
 
-        public static bool IsEscapePressed(KeyEventArgs e)
+        public static bool IsEscapePressed(this KeyEventArgs e)
         {
             return e.Key == Key.Escape;
         }

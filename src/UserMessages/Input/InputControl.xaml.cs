@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Core.Shared.Presentation.UserMessages.Core;
 
 namespace Core.Shared.Presentation.UserMessages.Input
 {

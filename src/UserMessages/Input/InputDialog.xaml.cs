@@ -1,5 +1,4 @@
 using System.Windows;
-using Core.Shared.Presentation.Behaviors.Core;
 using Core.Shared.Presentation.Dialogs;
 using Core.Shared.Presentation.Extensions;
 using Core.Shared.Presentation.Resources;

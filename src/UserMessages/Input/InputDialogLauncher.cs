@@ -16,6 +16,19 @@ using Core.Shared.Utilities.UserMessages.Input;
 
 namespace Core.Shared.Presentation.UserMessages.Input {
   public partial class InputDialogLauncher : DisposableObjectBase {
+    #region Properties
+
+    private IDispatcher UIDispatcher { get; }
+
+    private IDialogs Dialogs { get; }
+
+    /// <summary>
+    /// Target of the input messages this launcher shows, besides All and Me.
+    /// </summary>
+    private string TargetOfInterest { get; }
+
+    #endregion
+
     #region Constructors
 
     public InputDialogLauncher(IDisposeStack disposeStack,

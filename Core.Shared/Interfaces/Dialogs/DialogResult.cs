@@ -1,0 +1,12 @@
+namespace Core.Shared.Interfaces.Dialogs
+{
+    /// <summary>
+    /// How a dialog was answered.
+    /// </summary>
+    public enum DialogResult
+    {
+        Undefined,
+        OK,
+        CancelApp
+    }
+}

@@ -1,0 +1,8 @@
+namespace Core.Shared.Interfaces.FileAndDisk
+{
+    public enum FileFormat
+    {
+        JPG,
+        PNG
+    }
+}

@@ -1,0 +1,12 @@
+namespace Core.Shared.Interfaces.MediaService.Models
+{
+    public enum DeviceType
+    {
+        CD,
+        Hard,
+        LanArea,
+        WanArea,
+        USB,
+        Zip
+    }
+}

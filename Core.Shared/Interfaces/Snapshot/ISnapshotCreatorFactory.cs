@@ -1,0 +1,7 @@
+namespace Core.Shared.Interfaces.Snapshot
+{
+    public interface ISnapshotCreatorFactory
+    {
+        ISnapshotCreator Create(SnapshotType snapshotType);
+    }
+}
