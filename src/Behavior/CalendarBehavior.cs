@@ -30,17 +30,20 @@ namespace Core.Shared.Presentation.Behavior
         {
             if (d is Calendar c)
             {
-                // The handler is added on every change of the property, including to false, and is
-                // never removed.
-                c.PreviewMouseDown += (sender, args) =>
-                {
-                    // Only capture held by the calendar is released; capture held by other
-                    // controls is left alone.
-                    if (Mouse.Captured is Calendar || Mouse.Captured is CalendarItem)
-                    {
-                        Mouse.Capture(null);
-                    }
-                };
+                // The handler is hooked when the property becomes true and unhooked when it
+                // becomes false.
+                if ((bool)e.NewValue) c.PreviewMouseDown += OnPreviewMouseDown;
+                else c.PreviewMouseDown -= OnPreviewMouseDown;
+            }
+        }
+
+        private static void OnPreviewMouseDown(object sender, MouseButtonEventArgs args)
+        {
+            // Only capture held by the calendar is released; capture held by other
+            // controls is left alone.
+            if (Mouse.Captured is Calendar || Mouse.Captured is CalendarItem)
+            {
+                Mouse.Capture(null);
             }
         }
     }

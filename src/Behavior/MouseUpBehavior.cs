@@ -13,11 +13,13 @@ namespace Core.Shared.Presentation.Behavior {
 			new FrameworkPropertyMetadata(MouseUpCommandChanged));
 
 		/// <summary>
-		/// The handler is attached whenever the property changes and is never detached.
+		/// The handler is attached when the command goes from null to a value and detached when it
+		/// goes back to null, so swapping commands keeps a single subscription.
 		/// </summary>
 		private static void MouseUpCommandChanged(DependencyObject d,
 			DependencyPropertyChangedEventArgs e) {
-			((FrameworkElement)d).MouseUp += OnMouseUp;
+			if (e.OldValue == null && e.NewValue != null) ((FrameworkElement)d).MouseUp += OnMouseUp;
+			if (e.OldValue != null && e.NewValue == null) ((FrameworkElement)d).MouseUp -= OnMouseUp;
 		}
 
 		private static void OnMouseUp(object sender,

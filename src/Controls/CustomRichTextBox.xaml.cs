@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -155,12 +156,10 @@ namespace Core.Shared.Presentation.Controls
 
             var position = 0;
             EncodedItemDetails encodedItemDetails;
-            // From the current position, a link is searched for first, then a tooltip, then an
-            // image. The first kind found wins even if a tag of another kind comes earlier, and
-            // any such earlier tag is then added as literal text.
-            while ((encodedItemDetails = GetLink(text, position)) != null ||
-                   (encodedItemDetails = GetToolTip(text, position)) != null ||
-                   (encodedItemDetails = GetImage(text, position)) != null)
+            // From the current position, whichever link, tooltip or image tag starts first is
+            // taken.
+            while ((encodedItemDetails = new[] { GetLink(text, position), GetToolTip(text, position), GetImage(text, position) }
+                       .Where(x => x != null).OrderBy(x => x.ItemStart).FirstOrDefault()) != null)
             {
                 // Add text before tag
                 var sectionOneText = text.Substring(position, encodedItemDetails.ItemStart - position);

@@ -90,17 +90,19 @@ namespace Core.Shared.Presentation.Windows
             var windowHandle = new WindowInteropHelper(this);
             SystemMenu = GetSystemMenu(windowHandle.Handle, false);
 
-            // The separator is inserted at position 0 first, and every item is then also inserted
-            // at 0. With items A and B the menu reads B, A, separator, then the original entries.
+            // The separator is inserted at position 0 first, then the items above it in their
+            // declared order. With items A and B the menu reads A, B, separator, then the original
+            // entries.
             if (MenuItems.Count > 0)
             {
                 InsertMenu(SystemMenu, 0, MF_SEPARATOR | MF_BYPOSITION, 0, string.Empty);
             }
 
+            var position = 0u;
             foreach (var menuItem in MenuItems)
             {
                 // The Id becomes the command id that WM_SYSCOMMAND reports in wParam.
-                InsertMenu(SystemMenu, 0, GetItemFlags(menuItem), menuItem.Id, menuItem.Header);
+                InsertMenu(SystemMenu, position++, GetItemFlags(menuItem) | MF_BYPOSITION, menuItem.Id, menuItem.Header);
             }
 
             HwndSource.FromHwnd(windowHandle.Handle)?.AddHook(WndProc);
