@@ -1,0 +1,8 @@
+using Core.Shared.Presentation.Configuration;
+
+namespace Example
+{
+    public sealed class ExampleConfiguration : UIConfigurationModel
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Core.Shared.Interfaces.Configuration;
+
+namespace Example
+{
+    public sealed class ExampleSession : SessionModel
+    {
+    }
+}
