@@ -8,7 +8,6 @@ using Xunit;
 
 namespace Core.Shared.Tests
 {
-    [Collection(nameof(LogTests))]
     public class LogTests : IDisposable
     {
         private string Folder { get; } = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());

@@ -8,7 +8,7 @@ namespace Core.Shared.Tests
     public class ProcessTests
     {
         [Fact]
-        public void SingleInstance_RefusesASecondHolderUntilTheFirstIsDisposed()
+        public void SingleInstance_RefusesASecondHolderUntilTheNameIsReleased()
         {
             var name = Guid.NewGuid().ToString("N");
             var first = new DisposeStack();
