@@ -104,7 +104,7 @@ namespace Core.Shared.Utilities.Log
 
         private void Open()
         {
-            var stream = new FileStream(FilePath(0), FileMode.Append, FileAccess.Write, FileShare.Read);
+            var stream = new FileStream(FilePath(0), FileMode.Append, FileAccess.Write, FileShare.ReadWrite | FileShare.Delete);
 
             FileSize = stream.Length;
 

@@ -5,7 +5,7 @@ using Core.Shared.Utilities.Dispose;
 namespace Core.Shared.Utilities.Process
 {
     /// <summary>
-    /// A named mutex that tells the first holder of a name from the others.
+    /// A named mutex that only one holder of a name takes at a time.
     /// </summary>
     public sealed class SingleInstance : DisposableObjectBase
     {
@@ -27,18 +27,30 @@ namespace Core.Shared.Utilities.Process
         #region Interface
 
         /// <summary>
-        /// True when this is the first holder of the name; it holds it until disposed.
+        /// True when this holder takes the lock of the name, without waiting; an abandoned lock
+        /// counts as taken. It holds the lock until disposed.
         /// </summary>
         public bool Register()
         {
-            var mutex = DisposeStack.Push(new Mutex(true, Name, out var createdNew));
+            var mutex = DisposeStack.Push(new Mutex(false, Name));
 
-            if (createdNew)
+            bool taken;
+
+            try
+            {
+                taken = mutex.WaitOne(0);
+            }
+            catch (AbandonedMutexException)
+            {
+                taken = true;
+            }
+
+            if (taken)
             {
                 DisposeStack.Push(new DisposableAction(mutex.ReleaseMutex));
             }
 
-            return createdNew;
+            return taken;
         }
 
         #endregion
