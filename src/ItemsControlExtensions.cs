@@ -8,8 +8,9 @@ public static class ItemsControlExtensions
 {
     /// <summary>
     /// Scrolls so the item is in view. A ListBox or DataGrid does it itself; for other items
-    /// controls the item's container is brought into view, and a virtualizing panel first creates
-    /// a container it has not made yet.
+    /// controls the item's container is brought into view, and a virtualizing panel, the
+    /// control's own or a nested one that holds the item, first creates a container it has not
+    /// made yet.
     /// </summary>
     public static void ScrollIntoView(this ItemsControl itemsControl, object item)
     {
@@ -25,17 +26,20 @@ public static class ItemsControlExtensions
 
         if (!(itemsControl.ItemContainerGenerator.ContainerFromItem(item) is FrameworkElement container))
         {
-            var index = itemsControl.Items.IndexOf(item);
-            var itemsHost = itemsControl.FindDescendant<VirtualizingStackPanel>(x => ItemsControl.GetItemsOwner(x) == itemsControl);
+            // The realized panel whose owner holds the item: the control's own, or that of a
+            // nested items control such as a TreeViewItem.
+            var itemsHost = itemsControl.FindDescendant<VirtualizingStackPanel>(x => ItemsControl.GetItemsOwner(x)?.Items.Contains(item) == true);
 
-            if (index < 0 || itemsHost == null)
+            if (itemsHost == null)
             {
                 return;
             }
 
-            itemsHost.BringIndexIntoViewPublic(index);
+            var itemsOwner = ItemsControl.GetItemsOwner(itemsHost);
 
-            container = itemsControl.ItemContainerGenerator.ContainerFromItem(item) as FrameworkElement;
+            itemsHost.BringIndexIntoViewPublic(itemsOwner.Items.IndexOf(item));
+
+            container = itemsOwner.ItemContainerGenerator.ContainerFromItem(item) as FrameworkElement;
         }
 
         container?.BringIntoView();

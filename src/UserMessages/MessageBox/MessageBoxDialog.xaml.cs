@@ -63,10 +63,6 @@ namespace Core.Shared.Presentation.UserMessages.MessageBox
 
         private void SelectDefaultButton()
         {
-            // Also resets any default chosen earlier by the keyboard back to the one mapped for
-            // the message type.
-            _defaultButton = UserMessageUIMapper.GetDefaultButtonFor(MessageBoxViewModel.Type);
-
             // Exactly one button ends up as default, or none if _defaultButton matches no button.
             MessageBoxControl.OkButton.IsDefault = _defaultButton == UserMessageConfirmedResult.Ok;
             MessageBoxControl.YesButton.IsDefault = _defaultButton == UserMessageConfirmedResult.Yes;
@@ -117,6 +113,7 @@ namespace Core.Shared.Presentation.UserMessages.MessageBox
         protected override void PrepareShow()
         {
             UpdateVisibilityOfButtons();
+            _defaultButton = UserMessageUIMapper.GetDefaultButtonFor(MessageBoxViewModel.Type);
             SelectDefaultButton();
             SubscribeToButtons();
 
