@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -12,7 +13,10 @@ namespace Core.Shared.Presentation.Behavior
 {
 	public static class SelectorBehavior
 	{
-		private static List<DataGrid> Subscriptions { get; } = new List<DataGrid>();
+		/// <summary>
+		/// Held weakly, so a closed grid is not kept alive.
+		/// </summary>
+		private static ConditionalWeakTable<DataGrid, object> Subscriptions { get; } = new ConditionalWeakTable<DataGrid, object>();
 
 		#region SelectedCell
 		public static DependencyProperty SelectedCellProperty { get; } = DependencyProperty.RegisterAttached(
@@ -38,9 +42,9 @@ namespace Core.Shared.Presentation.Behavior
 
 			// Each grid is hooked once. Later SelectedCell writes, including the one made on
 			// right-click, return here and add no duplicate handlers.
-			if (Subscriptions.Contains(dataGrid)) return;
+			if (Subscriptions.TryGetValue(dataGrid, out _)) return;
 
-			Subscriptions.Add(dataGrid);
+			Subscriptions.Add(dataGrid, null);
 			dataGrid.DataContextChanged += OnDataContextChanged;
 			dataGrid.MouseRightButtonUp += OnDataGridMouseRightButtonUp;
 		}
@@ -54,7 +58,7 @@ namespace Core.Shared.Presentation.Behavior
 			var dataGrid = sender as DataGrid;
 			if (dataGrid == null) return;
 
-			if (!Subscriptions.Contains(dataGrid)) return;
+			if (!Subscriptions.TryGetValue(dataGrid, out _)) return;
 
 			dataGrid.DataContextChanged -= OnDataContextChanged;
 			dataGrid.MouseRightButtonUp -= OnDataGridMouseRightButtonUp;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
@@ -23,9 +24,10 @@ namespace Core.Shared.Presentation.Behavior {
 		private static bool IsSelecting { get; set; }
 
 		/// <summary>
-		/// Tree views whose events are hooked, so that each one is subscribed only once.
+		/// Tree views whose events are hooked, so that each one is subscribed only once. The table
+		/// holds them weakly, so a closed tree view is not kept alive.
 		/// </summary>
-		private static List<TreeView> Subscriptions { get; } = new List<TreeView>();
+		private static ConditionalWeakTable<TreeView, object> Subscriptions { get; } = new ConditionalWeakTable<TreeView, object>();
 
 		#region Selected Item
 		#region Property
@@ -59,10 +61,10 @@ namespace Core.Shared.Presentation.Behavior {
 			if (treeView == null) {
 				return;
 			}
-			if (Subscriptions.Contains(treeView)) {
+			if (Subscriptions.TryGetValue(treeView, out _)) {
 				return;
 			}
-			Subscriptions.Add(treeView);
+			Subscriptions.Add(treeView, null);
 			treeView.DataContextChanged += OnDataContextChanged;
 			treeView.SelectedItemChanged += OnSelectedItemChanged;
 		}
@@ -77,7 +79,7 @@ namespace Core.Shared.Presentation.Behavior {
 			if (treeView == null) {
 				return;
 			}
-			if (Subscriptions.Contains(treeView) == false) {
+			if (Subscriptions.TryGetValue(treeView, out _) == false) {
 				return;
 			}
 			treeView.DataContextChanged -= OnDataContextChanged;

@@ -47,10 +47,11 @@ namespace Core.Shared.Presentation.Dialogs
         /// </summary>
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            FullscreenSubscription?.Dispose();
+            FullscreenSubscription = null;
             if (e.NewValue is IFullscreen fullscreen &&
                 fullscreen is INotifyPropertyChanged fullscreenChanged)
             {
-                FullscreenSubscription?.Dispose();
                 FullscreenSubscription = fullscreenChanged.AssociatePropertyChanged(nameof(IFullscreen.Fullscreen), _ => OnToggleFullscreen(fullscreen));
             }
         }

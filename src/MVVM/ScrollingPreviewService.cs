@@ -199,6 +199,10 @@ namespace Core.Shared.Presentation.MVVM
             if (scrollingPreviewDetails.ScrollBar != null)
             {
                 scrollingPreviewDetails.ScrollBar.Scroll -= OnScroll;
+                // A visibility wait that never ended still holds the scroll viewer.
+                DependencyPropertyDescriptor
+                    .FromProperty(ScrollViewer.ComputedVerticalScrollBarVisibilityProperty, typeof(ScrollViewer))
+                    ?.RemoveValueChanged(scrollingPreviewDetails.ScrollViewer, OnScrollBarVisibilityChanged);
             }
 
             // Content is the preview data object created on drag start, and it is disposed if

@@ -48,7 +48,11 @@ namespace Core.Shared.Presentation.Resources
         #region Helpers
         private static ImageSource ToImageSource(this Icon icon)
         {
-            return Imaging.CreateBitmapSourceFromHIcon(icon.Handle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            // The bitmap copies the icon, so the cloned icon's own handle is released here.
+            using (icon)
+            {
+                return Imaging.CreateBitmapSourceFromHIcon(icon.Handle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            }
         }
 
         private static Icon GetFileIcon(string name, bool folder, bool large)
