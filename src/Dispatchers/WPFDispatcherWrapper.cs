@@ -155,10 +155,17 @@ namespace Core.Shared.Presentation.Dispatchers
 
             // The mapped priority depends on whether the caller is already on the dispatcher
             // thread.
-            Dispatcher.Invoke(() => Execute(dispatcherItem), priority.ToWPFDispatcherPriority(Dispatcher.CheckAccess()));
+            // If Execute rethrows, the item is still removed from the list.
+            try
+            {
+                Dispatcher.Invoke(() => Execute(dispatcherItem), priority.ToWPFDispatcherPriority(Dispatcher.CheckAccess()));
+            }
+            finally
+            {
+                Remove(dispatcherItem);
+            }
 
-            // If Execute rethrows, Remove is skipped and the item stays in the list.
-            return Remove(dispatcherItem).Result;
+            return dispatcherItem.Result;
         }
 
         /// <summary>
@@ -178,9 +185,14 @@ namespace Core.Shared.Presentation.Dispatchers
 
             var dispatcherItem = Add(new ActionDispatcherItem(action, priority, context));
 
-            Dispatcher.Invoke(() => Execute(dispatcherItem), priority.ToWPFDispatcherPriority(Dispatcher.CheckAccess()));
-
-            Remove(dispatcherItem);
+            try
+            {
+                Dispatcher.Invoke(() => Execute(dispatcherItem), priority.ToWPFDispatcherPriority(Dispatcher.CheckAccess()));
+            }
+            finally
+            {
+                Remove(dispatcherItem);
+            }
         }
 
         /// <summary>
@@ -204,8 +216,14 @@ namespace Core.Shared.Presentation.Dispatchers
             // already returned.
             Dispatcher.Post(() =>
                             {
-                                Execute(dispatcherItem);
-                                Remove(dispatcherItem);
+                                try
+                                {
+                                    Execute(dispatcherItem);
+                                }
+                                finally
+                                {
+                                    Remove(dispatcherItem);
+                                }
                             }, priority.ToWPFDispatcherPriority(false));
         }
 
@@ -458,8 +476,8 @@ namespace Core.Shared.Presentation.Dispatchers
         {
             ThreadUtils.ThrowWhenIAmOnYourThread(Dispatcher.Thread);
             // Disposing the token re-enables processing; calling Resume without Suspend does
-            // nothing.
-            DispatcherProcessingDisabled?.Dispose();
+            // nothing. Like DisableProcessing, the dispose must run on the dispatcher thread.
+            Dispatcher.Invoke(() => DispatcherProcessingDisabled?.Dispose());
             DispatcherProcessingDisabled = null;
         }
     }
