@@ -49,7 +49,7 @@ namespace Core.Shared.Presentation.Dialogs
     IDialogsNotifications IDialogs.Notifications => this;
     IDispatcher IDialogs.UIDispatcher => UIDispatcher;
 
-    Result<IDialog> IDialogs.IsShowing<TDialogContext>() => IsShowing<TDialogContext>();
+    Result<IDialog> IDialogs.IsShowing<TDialogContext>() => UIDispatcher.Invoke(() => IsShowing<TDialogContext>());
 
     void IRegisterDialogs.RegisterDialog<TDialogContext, TDialog>()
       => UIDispatcher.Invoke(() => RegisterDialog(typeof(TDialogContext), typeof(TDialog)));
@@ -112,57 +112,68 @@ namespace Core.Shared.Presentation.Dialogs
       }
 
       // Blocking happens before the window exists, so the new dialog is not among the windows
-      // disabled; it is undone in HandleDialogClosed when the dialog was modal.
+      // disabled; it is undone in HandleDialogClosed when the dialog was modal, or in the catch
+      // below when preparing fails.
       if (modal) ApplicationBlocker.Block();
 
       // Each dialog gets its own dispose stack; it is disposed when the dialog closes, which also
       // drops the Opened and Closed subscriptions below.
       IDisposeStack disposeStack = new DisposeStack();
 
-      var dialogContext = UIDispatcher.Invoke(() =>
+      try
       {
-        var d = createDialogContextFunc((disposeStack, UIDispatcher));
-        d.TopMost = topMost;
-        return d;
-      });
+        var dialogContext = UIDispatcher.Invoke(() =>
+        {
+          var d = createDialogContextFunc((disposeStack, UIDispatcher));
+          d.TopMost = topMost;
+          return d;
+        });
 
-      var dialog = UIDispatcher.Invoke(() => (Window)Activator.CreateInstance(RegisteredDialogs[name]));
-      // Without a known parent Id the main window owns the dialog; an unknown or closed parent Id
-      // falls back silently.
-      var ownerDialog = Application.Current.MainWindow;
-      IDialogContext parentDialogContext = null;
-      if (!parentDialogId.IsNullOrEmpty() && OpenDialogs.ContainsKey(parentDialogId))
-      {
-        ownerDialog = OpenDialogs[parentDialogId].Dialog;
-        parentDialogContext = OpenDialogs[parentDialogId].DialogItf.DialogContext;
+        var dialog = UIDispatcher.Invoke(() => (Window)Activator.CreateInstance(RegisteredDialogs[name]));
+        // Without a known parent Id the main window owns the dialog; an unknown or closed parent Id
+        // falls back silently.
+        var ownerDialog = Application.Current.MainWindow;
+        IDialogContext parentDialogContext = null;
+        if (!parentDialogId.IsNullOrEmpty() && OpenDialogs.ContainsKey(parentDialogId))
+        {
+          ownerDialog = OpenDialogs[parentDialogId].Dialog;
+          parentDialogContext = OpenDialogs[parentDialogId].DialogItf.DialogContext;
+        }
+
+        // Owner is set only on the window's own thread, since WPF objects throw when touched from
+        // another thread.
+        if (dialog.CheckAccess())
+        {
+          dialog.Owner = ownerDialog;
+        }
+
+        var dialogWrapper = UIDispatcher.Invoke(() =>
+          new DialogWrapper(disposeStack, UIDispatcher, DispatcherForNotifications, dialog, dialogContext, modal, parentDialogContext));
+        dialogContext.RequestCancel = () => dialogWrapper.RaiseDialogNotificationsItf.RaiseCancelRequested(dialogWrapper);
+
+        dialogContext.RequestReset = () => dialogWrapper.RaiseDialogNotificationsItf.RaiseResetRequested(dialogWrapper);
+
+        dialogContext.RequestApply = () => dialogWrapper.RaiseDialogNotificationsItf.RaiseApplyRequested(dialogWrapper);
+
+        dialogContext.RequestOK = () => dialogWrapper.RaiseDialogNotificationsItf.RaiseOKRequested(dialogWrapper);
+
+        // Adding before subscribing ensures OnDialogOpened finds the wrapper; a duplicate context Id
+        // makes Add throw, and the catch below unblocks the windows.
+        OpenDialogs.Add(dialogContext.Id, dialogWrapper);
+
+        // These will be disposed when dialog disposes
+        dialogWrapper.DialogItf.Notifications.Opened.Associate(disposeStack, OnDialogOpened);
+        dialogWrapper.DialogItf.Notifications.Closed.Associate(disposeStack, OnDialogClosed);
+
+        return dialogWrapper;
       }
-
-      // Owner is set only on the window's own thread, since WPF objects throw when touched from
-      // another thread.
-      if (dialog.CheckAccess())
+      catch
       {
-        dialog.Owner = ownerDialog;
+        // A failed prepare undoes the block and the hooks it took, since no Closed will follow.
+        if (modal) ApplicationBlocker.Unblock();
+        disposeStack.Dispose();
+        throw;
       }
-
-      var dialogWrapper = UIDispatcher.Invoke(() =>
-        new DialogWrapper(disposeStack, UIDispatcher, DispatcherForNotifications, dialog, dialogContext, modal, parentDialogContext));
-      dialogContext.RequestCancel = () => dialogWrapper.RaiseDialogNotificationsItf.RaiseCancelRequested(dialogWrapper);
-
-      dialogContext.RequestReset = () => dialogWrapper.RaiseDialogNotificationsItf.RaiseResetRequested(dialogWrapper);
-
-      dialogContext.RequestApply = () => dialogWrapper.RaiseDialogNotificationsItf.RaiseApplyRequested(dialogWrapper);
-
-      dialogContext.RequestOK = () => dialogWrapper.RaiseDialogNotificationsItf.RaiseOKRequested(dialogWrapper);
-
-      // Adding before subscribing ensures OnDialogOpened finds the wrapper; a duplicate context Id
-      // makes Add throw after the windows are already blocked.
-      OpenDialogs.Add(dialogContext.Id, dialogWrapper);
-
-      // These will be disposed when dialog disposes
-      dialogWrapper.DialogItf.Notifications.Opened.Associate(disposeStack, OnDialogOpened);
-      dialogWrapper.DialogItf.Notifications.Closed.Associate(disposeStack, OnDialogClosed);
-
-      return dialogWrapper;
     }
 
     Result<IDialog> IsShowing<TDialogContext>()
