@@ -276,7 +276,7 @@ namespace Core.Shared.Presentation.Behavior {
 				if (item == hierarchicalsToSelect.Last()) {
 					break;
 				}
-				itemContainerGenerator = treeViewItemContainerToSelect.ItemContainerGenerator;
+				itemContainerGenerator = GetItemContainerGenerator(args.Item1, treeViewItemContainerToSelect);
 				// A collapsed ancestor has no child containers yet, so it is expanded and its
 				// generator is awaited.
 				if (IsTreeViewItemContainerExpanded(args.Item1, treeViewItemContainerToSelect) == false) {

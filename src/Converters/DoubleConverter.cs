@@ -35,6 +35,12 @@ namespace Core.Shared.Presentation.Converters
         /// </summary>
         private string UserString { get; set; }
 
+        /// <summary>
+        /// Value of the last successful parse; only a binding whose value it is shows UserString,
+        /// so other bindings sharing this converter keep their own values.
+        /// </summary>
+        private double UserValue { get; set; }
+
         #endregion
 
         #region Helpers
@@ -77,7 +83,7 @@ namespace Core.Shared.Presentation.Converters
 
         object IValueConverter.Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (UserString != null)
+            if (UserString != null && value is double shown && shown.Equals(UserValue))
             {
                 return UserString;
             }
@@ -114,6 +120,7 @@ namespace Core.Shared.Presentation.Converters
             }
 
             UserString = target;
+            UserValue = userValue;
 
             return userValue;
         }

@@ -219,7 +219,10 @@ namespace Core.Shared.Presentation.Deployment
                 });
 
                 // Deployment starts before the window exists, so progress posts check for a null
-                // window.
+                // window. The start is posted first, so a deployment that finishes before the
+                // window is shown still has its stop run after it.
+                StartProgressIndication();
+
                 deploymentController.Deploy(new TDeploymentRecipe());
 
                 Application = CreateApplication();
@@ -229,8 +232,6 @@ namespace Core.Shared.Presentation.Deployment
                 MainWindow = CreateMainWindow();
 
                 MainWindow.ApplyPlacement(configuration.UI.Bounds, configuration.UI.WindowState, configuration.UI.MinimumSize);
-
-                StartProgressIndication();
 
                 MainWindow.Closing += (_, eventArgs) =>
                 {

@@ -96,8 +96,8 @@ namespace Core.Shared.Presentation.Interactors
         private void OnProcessKey(KeyEvent keyEvent)
         {
             // Modifiers must match exactly; Ctrl+Shift+S does not match a Ctrl+S interactor.
-            // Predicate is called only after the key checks and must not be null.
-            if (keyEvent.Key == Key && keyEvent.KeyState == KeyState && keyEvent.ModifierKeys == ModifierKeys && Predicate())
+            // Predicate is called only after the key checks; without one, every match counts.
+            if (keyEvent.Key == Key && keyEvent.KeyState == KeyState && keyEvent.ModifierKeys == ModifierKeys && (Predicate == null || Predicate()))
             {
                 // The return value of ProcessKey decides whether WPF stops routing the key.
                 keyEvent.Handled = ProcessKey();

@@ -30,7 +30,7 @@ namespace Core.Shared.Presentation.Windows
         [DllImport("user32", CharSet = CharSet.Auto, SetLastError = true)]
         private static extern bool InsertMenu(IntPtr menu, uint position, uint flags, uint itemId, string itemText);
 
-        [DllImport("user32.dll")]
+        [DllImport("user32.dll", CharSet = CharSet.Auto)]
         private static extern bool ModifyMenu(IntPtr menu, uint position, uint flags, IntPtr itemId, string itemText);
 
         private const uint WM_SYSCOMMAND = 0x112;
