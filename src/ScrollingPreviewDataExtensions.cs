@@ -92,8 +92,8 @@ public static class ScrollingPreviewDataExtensions
                 // The first item is tested by its top-left corner. Later items are tested by their
                 // bottom-right corner, so LastItem is the last item whose bottom edge lies above
                 // the presenter's bottom.
-                var topLeft = firstItemFound ? new Point(container.RenderSize.Width, container.RenderSize.Height) : new Point(0, 0);
-                var transformed = transform.Transform(topLeft);
+                var corner = firstItemFound ? new Point(container.RenderSize.Width, container.RenderSize.Height) : new Point(0, 0);
+                var transformed = transform.Transform(corner);
 
                 // An item partly scrolled out at the top has a negative Y and is passed over.
                 if (!firstItemFound && transformed.Y >= 0)

@@ -356,7 +356,7 @@ namespace Core.Shared.Presentation.Deployment
             ConfigurationJsonSerializer.SaveJson(configuration, configurationPath, originalConfiguration, "Configuration.json");
         }
 
-        private static (string ConfigurationPath, TSession Session) LoadSession(string configurationFolder, bool allowMissingMembers)
+        private static (string SessionPath, TSession Session) LoadSession(string configurationFolder, bool allowMissingMembers)
         {
             // Session folder is a sibling of the configuration folder.
             var sessionPath = Path.GetFullPath(Path.Combine(configurationFolder, "..\\Session"));

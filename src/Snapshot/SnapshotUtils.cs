@@ -26,9 +26,9 @@ namespace Core.Shared.Presentation.Snapshot
         {
             try
             {
-                var pngEncoder = new T();
+                var encoder = new T();
 
-                pngEncoder.Frames.Add(BitmapFrame.Create(bitmap));
+                encoder.Frames.Add(BitmapFrame.Create(bitmap));
 
                 // The target folder is created on demand, so a new snapshot directory needs no
                 // setup.
@@ -36,7 +36,7 @@ namespace Core.Shared.Presentation.Snapshot
 
                 using (var stream = File.Create(fileName))
                 {
-                    pngEncoder.Save(stream);
+                    encoder.Save(stream);
                 }
 
                 return Result.OK();

@@ -87,8 +87,8 @@ namespace Core.Shared.Presentation.Windows
 
         private void SystemMenuWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            var windowHandle = new WindowInteropHelper(this);
-            SystemMenu = GetSystemMenu(windowHandle.Handle, false);
+            var windowInteropHelper = new WindowInteropHelper(this);
+            SystemMenu = GetSystemMenu(windowInteropHelper.Handle, false);
 
             // The separator is inserted at position 0 first, then the items above it in their
             // declared order. With items A and B the menu reads A, B, separator, then the original
@@ -105,7 +105,7 @@ namespace Core.Shared.Presentation.Windows
                 InsertMenu(SystemMenu, position++, GetItemFlags(menuItem) | MF_BYPOSITION, menuItem.Id, menuItem.Header);
             }
 
-            HwndSource.FromHwnd(windowHandle.Handle)?.AddHook(WndProc);
+            HwndSource.FromHwnd(windowInteropHelper.Handle)?.AddHook(WndProc);
         }
 
         private IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)

@@ -29,10 +29,10 @@ namespace Core.Shared.Presentation.UserMessages.MessageBox
             InitializeComponent();
 
             // Must run after InitializeComponent, since the named buttons do not exist before it.
-            FillOrderedModels();
+            FillOrderedButtons();
         }
 
-        private void FillOrderedModels()
+        private void FillOrderedButtons()
         {
             // Clear keeps a repeated call from throwing on duplicate keys in Add.
             OrderedButtons.Clear();
