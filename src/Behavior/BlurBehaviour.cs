@@ -48,7 +48,7 @@ namespace Core.Shared.Presentation.Behavior
                                                DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
             var frameworkElement = (UIElement)sender;
-            HandleEnabledChanged((UIElement)sender, !frameworkElement.IsEnabled);
+            HandleEnabledChanged(frameworkElement, !frameworkElement.IsEnabled);
         }
 
         private static void HandleEnabledChanged(UIElement frameworkElement, bool applyBlur)

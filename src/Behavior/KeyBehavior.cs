@@ -84,7 +84,7 @@ namespace Core.Shared.Presentation.Behavior {
 		/// </summary>
 		private static WindowDetails FindWindowDetails(Window window, bool createNewWhenNotFound) {
 			var windowDetails = AllWindowDetails.FirstOrEmpty(item => item.Window.Equals(window));
-			if (windowDetails.IsEmpty & createNewWhenNotFound) {
+			if (windowDetails.IsEmpty && createNewWhenNotFound) {
 				windowDetails = new WindowDetails { Window = window };
 				SubscribeTo(windowDetails.Window);
 				AllWindowDetails.Add(windowDetails);

@@ -9,7 +9,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using Core.Shared.Interfaces.Models;
 using Core.Shared.Utilities.Process;
-using Timer = System.Timers.Timer;
 
 namespace Core.Shared.Presentation.Behavior {
 	/// <summary>
@@ -280,11 +279,8 @@ namespace Core.Shared.Presentation.Behavior {
 				// A collapsed ancestor has no child containers yet, so it is expanded and its
 				// generator is awaited.
 				if (IsTreeViewItemContainerExpanded(args.Item1, treeViewItemContainerToSelect) == false) {
-					itemContainerGenerator = GetItemContainerGenerator(args.Item1,
-						treeViewItemContainerToSelect);
-					TreeViewItem treeViewItemContainerToSelect1 = treeViewItemContainerToSelect;
 					WaitForItemsGenerated(itemContainerGenerator,
-						() => ExpandTreeViewItemContainer(args.Item1, treeViewItemContainerToSelect1));
+						() => ExpandTreeViewItemContainer(args.Item1, treeViewItemContainerToSelect));
 				}
 			}
 

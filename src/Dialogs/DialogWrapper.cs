@@ -253,7 +253,7 @@ namespace Core.Shared.Presentation.Dialogs
 
 		TDialogContext IDialog.GetDialogContext<TDialogContext>()
 		{
-			return UIDispatcher.Invoke(() => (TDialogContext) (Object)DialogContext, DispatcherPriority.Normal);
+			return UIDispatcher.Invoke(() => (TDialogContext)DialogContext, DispatcherPriority.Normal);
 		}
 
 		void IDialog.Hide()

@@ -122,7 +122,7 @@ namespace Core.Shared.Presentation.Extensions
                 foreground,
                 new NumberSubstitution(NumberCultureSource.Text, CultureInfo.CurrentUICulture, NumberSubstitutionMethod.AsCulture),
                 textFormattingMode,
-                GlobalShortcut.UISettings?.DpiScaleFactor.Item1 ?? 1);
+                GlobalShortcut.UISettings?.DpiScaleFactor.X ?? 1);
 
             // Wrapped text is treated as fitting. Measured sizes are cast to Int32, which
             // truncates, so a text 100.7 wide in a 100-wide element counts as fitting.
